@@ -18,6 +18,10 @@ public class TutorialStep4 : MonoBehaviour
 		{
 			arrow.SetActive(tutorial == 3);
 			target.gameObject.SetActive(tutorial == 3);
+			if (tutorial == 3)
+			{
+				Active();
+			}
 		}
 		else
 		{

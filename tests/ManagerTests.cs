@@ -1,0 +1,119 @@
+using System;
+using Stubs;
+using Xunit;
+
+// Jobs 7 and 8: managers through the manager popup, and the overview.
+public class ManagerTests
+{
+    private static Profile HireAndAssign(string place)
+    {
+        Play.Tap(place + "/Manager");
+        Play.Tap("Managers/Hire");
+        Play.Tap("Managers/Assign");
+        Play.Tap("Managers/Close");
+        return Play.Get<MineShaft>(place) != null ? Play.Get<MineShaft>(place).Profiles : Play.Get<Warehouse>(place).Profiles;
+    }
+
+    [Fact]
+    public void HireAtModelsPriceAndAssignedWorkGoesOnByItself()
+    {
+        Play.Start();
+        Controller.instance.SetCash(450);
+        Play.Tap("Floor 1/Manager");
+        Assert.Equal("No manager assign.", Play.Text("Managers/Manager"));
+        Assert.Equal("100", Play.Text("Managers/Price"));
+        Play.Tap("Managers/Hire");
+        Assert.Equal(350, Controller.instance.Cash);
+        Assert.Equal("Hired: 1", Play.Text("Managers/Hired"));
+        Assert.Equal("300", Play.Text("Managers/Price"));
+        Play.Tap("Managers/Hire");
+        Play.Tap("Managers/Hire");
+        Assert.Equal(50, Controller.instance.Cash);
+        Play.Tap("Managers/Assign");
+        Profile profile = Play.Get<MineShaft>("Floor 1").Profiles;
+        Assert.Contains(profile.skill, new[] { Skill.MiningSpeed, Skill.WalkingSpeed, Skill.UpgradeCost });
+        Assert.Equal(profile.experience + " " + profile.skill, Play.Text("Managers/Manager"));
+        Assert.Equal("skin manager" + (3 - (int)profile.experience), Printed("Floor 1/Target Manager"));
+        Assert.Equal(profile.skill + " Ready", Play.Sprite("Floor 1/Skill"));
+        Assert.Equal("1", Play.Text("Special/Overview"));
+        Assert.True(Play.Shown("Floor 1/Boost"));
+        Engine.Wait(60);
+        Assert.True(Play.Get<MineShaft>("Floor 1").Property.cash > 2 * 30 * 2);
+    }
+
+    private static string Printed(string path)
+    {
+        string line = Array.Find(Play.Printed(Engine.Show).Split('\n'), item => item.StartsWith(path + ":"));
+        return line.Substring(path.Length + 2);
+    }
+
+    [Fact]
+    public void BoostRunsThenCoolsDownThenIsReadyAgain()
+    {
+        Play.Start();
+        Controller.instance.SetCash(150);
+        Profile profile = HireAndAssign("Warehouse");
+        Assert.Contains(profile.skill, new[] { Skill.WalkingSpeed, Skill.UpgradeCost, Skill.LoadExpansion, Skill.LoadingSpeed });
+        Assert.Contains("sound: Boost", Play.Printed(() => Play.Tap("Warehouse/Boost")));
+        Assert.False(Play.Shown("Warehouse/Boost"));
+        Assert.True(Play.Shown("Warehouse/Boost Aura"));
+        Assert.Equal(Utilities.ConvertTime(profile.maintain), Play.Text("Warehouse/Timer"));
+        Assert.Equal("0", Play.Text("Special/Overview"));
+        if (profile.skill == Skill.UpgradeCost)
+        {
+            Assert.Equal(profile.effective, Play.Get<Warehouse>("Warehouse").Boosts.upgradeCost);
+        }
+        Engine.Wait(profile.maintain + 0.5f);
+        Assert.False(Play.Shown("Warehouse/Boost Aura"));
+        Assert.Equal(0, Play.Get<Warehouse>("Warehouse").Boosts.upgradeCost);
+        Assert.Equal(Utilities.ConvertTime(profile.cooldown), Play.Text("Warehouse/Timer"));
+        Engine.Wait(profile.cooldown);
+        Assert.True(Play.Shown("Warehouse/Boost"));
+        Assert.Equal("1", Play.Text("Special/Overview"));
+    }
+
+    [Fact]
+    public void UnassignKeepsTimersAndReassignSubtractsTimeAway()
+    {
+        Play.Start();
+        Controller.instance.SetCash(100);
+        Profile profile = HireAndAssign("Floor 1");
+        Play.Tap("Floor 1/Boost");
+        Engine.Wait(5);
+        Play.Tap("Floor 1/Manager");
+        Play.Tap("Managers/Unassign");
+        Assert.Null(Play.Get<MineShaft>("Floor 1").Profiles);
+        Assert.Equal("No manager assign.", Play.Text("Managers/Manager"));
+        Assert.Equal(profile.cooldown, profile.cooldownRemaining);
+        Assert.False(Play.Shown("Floor 1/Boost Aura"));
+        Assert.Equal("0", Play.Text("Special/Overview"));
+        profile.skillTime = DateTime.Now.AddSeconds(-20).ToString();
+        Play.Tap("Managers/Assign");
+        Assert.Same(profile, Play.Get<MineShaft>("Floor 1").Profiles);
+        Assert.InRange(profile.cooldownRemaining, profile.cooldown - 21, profile.cooldown - 19);
+        Assert.False(Play.Shown("Floor 1/Boost"));
+        Engine.Wait(profile.cooldown);
+        Assert.True(Play.Shown("Floor 1/Boost"));
+    }
+
+    [Fact]
+    public void OverviewShowsARowForEachPositionAndActivatesAll()
+    {
+        Play.Start();
+        Controller.instance.SetCash(100);
+        Profile profile = HireAndAssign("Floor 2");
+        Play.Tap("Special/Overview");
+        Assert.Equal(4, Play.Count("Graphic/Overview/Content/Overview Item(Clone)/Title"));
+        Assert.Equal("Mine Shaft Level 1", Play.Text("Content/Overview Item(Clone)/Title"));
+        Assert.Equal("No manager assign.", Play.Text("Content/Overview Item(Clone)/Experience"));
+        Assert.Equal("3/s", Play.Text("Content/Overview Item(Clone)/Extraction"));
+        Play.Tap("Overview/Activate");
+        Assert.True(Play.Shown("Floor 2/Boost Aura"));
+        Assert.Equal(profile.maintain, profile.maintainRemaining);
+        Assert.Contains(profile.skill + " Used", Play.Printed(Engine.Show));
+        Play.Tap("Overview/Close");
+        Engine.Step();
+        Play.Tap("Special/Overview");
+        Assert.Equal(4, Play.Count("Graphic/Overview/Content/Overview Item(Clone)/Title"));
+    }
+}
