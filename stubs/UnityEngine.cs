@@ -294,10 +294,6 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r;
-        public float g;
-        public float b;
-        public float a;
     }
 
     public class Sprite : Object

@@ -47,6 +47,12 @@ public class ManagerTests
         return line.Substring(path.Length + 2);
     }
 
+    private static int[] Boosts()
+    {
+        Warehouse.WarehouseBoost boosts = Play.Get<Warehouse>("Warehouse").Boosts;
+        return new[] { boosts.upgradeCost, boosts.loadingSpeed, boosts.walkingSpeed, boosts.loadExpansion };
+    }
+
     [Fact]
     public void BoostRunsThenCoolsDownThenIsReadyAgain()
     {
@@ -59,13 +65,10 @@ public class ManagerTests
         Assert.True(Play.Shown("Warehouse/Boost Aura"));
         Assert.Equal(Utilities.ConvertTime(profile.maintain), Play.Text("Warehouse/Timer"));
         Assert.Equal("0", Play.Text("Special/Overview"));
-        if (profile.skill == Skill.UpgradeCost)
-        {
-            Assert.Equal(profile.effective, Play.Get<Warehouse>("Warehouse").Boosts.upgradeCost);
-        }
+        Assert.Contains(profile.effective, Boosts());
         Engine.Wait(profile.maintain + 0.5f);
         Assert.False(Play.Shown("Warehouse/Boost Aura"));
-        Assert.Equal(0, Play.Get<Warehouse>("Warehouse").Boosts.upgradeCost);
+        Assert.Equal(new[] { 0, 1, 1, 1 }, Boosts());
         Assert.Equal(Utilities.ConvertTime(profile.cooldown), Play.Text("Warehouse/Timer"));
         Engine.Wait(profile.cooldown);
         Assert.True(Play.Shown("Warehouse/Boost"));
