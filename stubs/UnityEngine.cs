@@ -335,19 +335,17 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing is drawn headless: a state played changes nothing.</summary>
     public class Animator : Component
     {
         public float speed = 1;
-        public string clip;
 
         public void Play(string stateName)
         {
-            clip = stateName;
         }
 
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            clip = stateName;
         }
     }
 
