@@ -245,10 +245,10 @@ public class MineShaft : MonoBehaviour
             int offlineTime = Utilities.GetOfflineTime(profile.skillTime);
             if (profile.cooldownRemaining > 0)
             {
-                // The remainder is recomputed from the full duration, not from the saved
-                // remainder. Example: cooldown 600 with 250 s offline gives 350; 700 s offline
-                // clamps to 0.
-                profile.cooldownRemaining = profile.cooldown - offlineTime;
+                // The remainder is recomputed from the full durations, not from the saved
+                // remainder; the cooldown starts when the boost ends. Example: maintain 30 and
+                // cooldown 600 with 280 s since the boost gives 350; 700 s clamps to 0.
+                profile.cooldownRemaining = profile.cooldown + profile.maintain - offlineTime;
                 if (profile.cooldownRemaining < 0)
                 {
                     profile.cooldownRemaining = 0;
@@ -306,12 +306,13 @@ public class MineShaft : MonoBehaviour
             // Only a ready manager was counted, so only that case is taken back.
             Manager.instance.ActiveManager(-1);
         }
-        // A boost cut short leaves a full cooldown on the profile, so on reassignment the cooldown
-        // timer runs and the boost is not reapplied.
+        // A boost cut short leaves a full cooldown and no maintain time on the profile, so on
+        // reassignment the cooldown timer runs and the boost is not reapplied.
         if (profile.maintainRemaining > 0 && profile.cooldownRemaining == 0)
         {
             // Pause cooldown
             profile.cooldownRemaining = profile.cooldown;
+            profile.maintainRemaining = 0;
         }
         mineShaftBoost.Refresh();
         if (profile.skill == Skill.UpgradeCost)

@@ -60,7 +60,7 @@ public class Model : MonoBehaviour
         rate = UnityEngine.Random.Range(0, max);
         for (int i = 0; i < setting.recruiment.experienceRate.Length; i++)
         {
-            if (rate <= setting.recruiment.experienceRate[i].rate)
+            if (rate < setting.recruiment.experienceRate[i].rate)
             {
                 cacheProfile.experience = setting.recruiment.experienceRate[i].experience;
                 break;
@@ -83,7 +83,7 @@ public class Model : MonoBehaviour
             rate = UnityEngine.Random.Range(0, max);
             for (int i = 0; i < setting.recruiment.skillRate.Length; i++)
             {
-                if (rate <= setting.recruiment.skillRate[i].rate)
+                if (rate < setting.recruiment.skillRate[i].rate)
                 {
                     cacheProfile.skill = setting.recruiment.skillRate[i].skill;
                     break;
@@ -208,6 +208,7 @@ public class Model : MonoBehaviour
         {
             return boost;
         }
+        boost = nextBoostAtLevel[nextBoostAtLevel.Length - 1].level;
         for (int i = 0; i < nextBoostAtLevel.Length; i++)
         {
             if (level < nextBoostAtLevel[i].level)

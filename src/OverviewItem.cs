@@ -94,13 +94,13 @@ public class OverviewItem : MonoBehaviour
             int offline = 0;
             if (profile.cooldownRemaining > 0)
             {
-                offline = profile.cooldownRemaining - Utilities.GetOfflineTime(profile.skillTime);
+                offline = profile.cooldown + profile.maintain - Utilities.GetOfflineTime(profile.skillTime);
                 if (offline < 0)
                 {
                     offline = 0;
                 }
             }
-            iconSkill.sprite = (profile.cooldownRemaining - offline == 0 && profile.maintainRemaining == 0) ? Manager.instance.GetSkillSprite(profile.skill, true) : Manager.instance.GetSkillSprite(profile.skill, false);
+            iconSkill.sprite = (offline == 0 && profile.maintainRemaining == 0) ? Manager.instance.GetSkillSprite(profile.skill, true) : Manager.instance.GetSkillSprite(profile.skill, false);
             duration.text = "Duration: " + Utilities.ConvertTime(profile.maintain);
             switch (profile.skill)
             {

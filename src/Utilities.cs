@@ -33,7 +33,7 @@ public class Utilities : MonoBehaviour
 			for (int i = 0; i < instance.cashFormat.Length; i++)
 			{
 				value = cash / Math.Pow(1000, i + 1);
-				if (value < 1000)
+				if (value < 1000 || i == instance.cashFormat.Length - 1)
 				{
 					value = Math.Round(value, value < 100 ? (value < 10 ? 2 : 1) : 0);
 					index = i;

@@ -229,7 +229,7 @@ public class Warehouse : MonoBehaviour
 		}
 
 		warehouseBoost.Refresh();
-		if (profile.skill == Skill.LoadingSpeed)
+		if (profile.skill == Skill.UpgradeCost)
 		{
 			Controller.instance.CheckUpdateWarehouse();
 		}
@@ -263,7 +263,7 @@ public class Warehouse : MonoBehaviour
 
 			if (profile.cooldownRemaining > 0)
 			{
-				profile.cooldownRemaining = profile.cooldown - offlineTime;
+				profile.cooldownRemaining = profile.cooldown + profile.maintain - offlineTime;
 				if (profile.cooldownRemaining < 0)
 				{
 					profile.cooldownRemaining = 0;
@@ -319,10 +319,11 @@ public class Warehouse : MonoBehaviour
 		if (profile.maintainRemaining > 0 && profile.cooldownRemaining == 0)
 		{
 			profile.cooldownRemaining = profile.cooldown;
+			profile.maintainRemaining = 0;
 		}
 
 		warehouseBoost.Refresh();
-		if (profile.skill == Skill.LoadingSpeed)
+		if (profile.skill == Skill.UpgradeCost)
 		{
 			Controller.instance.CheckUpdateWarehouse();
 		}

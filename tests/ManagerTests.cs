@@ -70,6 +70,13 @@ public class ManagerTests
         Assert.False(Play.Shown("Warehouse/Boost Aura"));
         Assert.Equal(new[] { 0, 1, 1, 1 }, Boosts());
         Assert.Equal(Utilities.ConvertTime(profile.cooldown), Play.Text("Warehouse/Timer"));
+        // Reassigned 10 s into the cooldown: the cooldown began when the boost ended.
+        Play.Tap("Warehouse/Manager");
+        Play.Tap("Managers/Unassign");
+        profile.skillTime = DateTime.Now.AddSeconds(-profile.maintain - 10).ToString();
+        Play.Tap("Managers/Assign");
+        Play.Tap("Managers/Close");
+        Assert.InRange(profile.cooldownRemaining, profile.cooldown - 11, profile.cooldown - 9);
         Engine.Wait(profile.cooldown);
         Assert.True(Play.Shown("Warehouse/Boost"));
         Assert.Equal("1", Play.Text("Special/Overview"));
@@ -87,16 +94,19 @@ public class ManagerTests
         Play.Tap("Managers/Unassign");
         Assert.Null(Play.Get<MineShaft>("Floor 1").Profiles);
         Assert.Equal("No manager assign.", Play.Text("Managers/Manager"));
-        Assert.Equal(profile.cooldown, profile.cooldownRemaining);
+        Assert.Equal((profile.cooldown, 0), (profile.cooldownRemaining, profile.maintainRemaining));
         Assert.False(Play.Shown("Floor 1/Boost Aura"));
         Assert.Equal("0", Play.Text("Special/Overview"));
         profile.skillTime = DateTime.Now.AddSeconds(-20).ToString();
         Play.Tap("Managers/Assign");
         Assert.Same(profile, Play.Get<MineShaft>("Floor 1").Profiles);
-        Assert.InRange(profile.cooldownRemaining, profile.cooldown - 21, profile.cooldown - 19);
+        Assert.InRange(profile.cooldownRemaining, profile.cooldown + profile.maintain - 21, profile.cooldown + profile.maintain - 19);
         Assert.False(Play.Shown("Floor 1/Boost"));
-        Engine.Wait(profile.cooldown);
+        Engine.Wait(profile.cooldownRemaining);
         Assert.True(Play.Shown("Floor 1/Boost"));
+        Assert.Equal("1", Play.Text("Special/Overview"));
+        Play.Tap("Managers/Unassign");
+        Assert.Equal("0", Play.Text("Special/Overview"));
     }
 
     [Fact]
@@ -115,8 +125,15 @@ public class ManagerTests
         Assert.Equal(profile.maintain, profile.maintainRemaining);
         Assert.Contains(profile.skill + " Used", Play.Printed(Engine.Show));
         Play.Tap("Overview/Close");
-        Engine.Step();
+        Engine.Wait(profile.maintain + 0.5f);
         Play.Tap("Special/Overview");
         Assert.Equal(4, Play.Count("Graphic/Overview/Content/Overview Item(Clone)/Title"));
+        Assert.Contains("Overview Item(Clone)/Skill: [" + profile.skill + " Used]", Play.Printed(Engine.Show));
+        Play.Tap("Overview/Close");
+        // Back from a pause that froze the timers: the clock says the cooldown is over.
+        profile.skillTime = DateTime.Now.AddSeconds(-profile.maintain - profile.cooldown - 5).ToString();
+        Engine.Step();
+        Play.Tap("Special/Overview");
+        Assert.Contains("Overview Item(Clone)/Skill: [" + profile.skill + " Ready]", Play.Printed(Engine.Show));
     }
 }

@@ -71,6 +71,7 @@ public class ModelTests
         Assert.Equal(int.MaxValue, model.GetNextBoostAtLevel(51, Position.Warehouse));
         Assert.Equal(0, model.GetLastBoostAtLevel(3, Position.Elevator));
         Assert.Equal(10, model.GetLastBoostAtLevel(12, Position.MineShaft));
+        Assert.Equal(50, model.GetLastBoostAtLevel(60, Position.Warehouse));
         Assert.Equal(15, model.GetSuperCashBonus(10, 4, Position.MineShaft));
         Assert.Equal(0, model.GetSuperCashBonus(60, 51, Position.MineShaft));
         Fence.Properties fence = model.GetFenceProperty(10);
