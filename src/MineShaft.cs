@@ -355,13 +355,13 @@ public class MineShaft : MonoBehaviour
         GameObject miner = null;
         Vector3 position = Vector3.zero;
         // Generate all miners
-        for (int miner_i = minerList.Count; miner_i < miners; miner_i++)
+        for (int i = minerList.Count; i < miners; i++)
         {
-            position = gatheringPoint.position + (Vector3.right * miner_i) * minerOffset;
+            position = gatheringPoint.position + (Vector3.right * i) * minerOffset;
             miner = Instantiate(minerPrefab, position, Quaternion.identity);
             minerList.Add(miner.GetComponent<Miner>());
             miner.transform.parent = mineShaftGroup;
-            minerList[miner_i].Initialize(this);
+            minerList[i].Initialize(this);
             // Every new miner counts as idle until StartMining runs.
             IdleMiner();
         }
