@@ -2,7 +2,7 @@ using Stubs;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 4: the start and the production chain, tapped as a player does.
+// The start and the production chain, tapped as a player does.
 public class ChainTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System;
 using Stubs;
 using Xunit;
 
-// Jobs 7 and 8: managers through the manager popup, and the overview.
+// Managers through the manager popup, and the overview.
 public class ManagerTests
 {
     private static Profile HireAndAssign(string place)

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job 15: the economy's formulas over the shipped Setting.
+// The economy's formulas over the shipped Setting.
 public class ModelTests
 {
     private static Model Model()

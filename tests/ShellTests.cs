@@ -6,7 +6,7 @@ using Stubs;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9 to 14: tutorial, one-time reward, connection check, notification, formatting, day and night.
+// Tutorial, one-time reward, connection check, notification, formatting, day and night.
 public class ShellTests
 {
     [Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Jobs 5 and 6: upgrading a floor and the warehouse through the level button and its popup.
+// Upgrading a floor and the warehouse through the level button and its popup.
 public class UpgradeTests
 {
     [Fact]
